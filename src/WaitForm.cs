@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Threading;
+using System.Runtime.ExceptionServices;
 
 namespace BraveVel
 {
@@ -15,6 +16,7 @@ namespace BraveVel
         private IContainer components = null;
 
         private EventHandler doSomething;
+        private ExceptionDispatchInfo error;
 
         public event EventHandler OnDoSomething
         {
@@ -117,11 +119,19 @@ namespace BraveVel
         private void ShowProgress()
         {
             this.Invoke(new ShowProgressDelegete(this.Show));
-            if (this.doSomething != null)
+            try
             {
-                // Runs on the worker thread with null sender and args, so handlers must marshal
-                // any control access themselves.
-                this.doSomething(null, null);
+                if (this.doSomething != null)
+                {
+                    // Runs on the worker thread with null sender and args, so handlers must marshal
+                    // any control access themselves.
+                    this.doSomething(null, null);
+                }
+            }
+            catch (Exception ex)
+            {
+                // Kept for Run to throw on the caller's thread once the dialog is closed.
+                this.error = ExceptionDispatchInfo.Capture(ex);
             }
             // Closing through Invoke ends the modal loop, so Run returns only after the work
             // finishes.
@@ -129,11 +139,15 @@ namespace BraveVel
         }
 
         /// <summary>
-        /// Blocks the caller until the work completes.
+        /// Blocks the caller until the work completes, and throws what the work threw.
         /// </summary>
         public void Run()
         {
             this.ShowDialog();
+            if (this.error != null)
+            {
+                this.error.Throw();
+            }
         }
     }
 }

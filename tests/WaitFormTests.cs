@@ -50,6 +50,15 @@ namespace BraveVel.Tests
         }
 
         [Fact]
+        public void RunClosesDialogAndRethrowsWhenWorkThrows()
+        {
+            WaitForm form = new WaitForm(delegate { throw new InvalidOperationException("work failed"); });
+            InvalidOperationException error = Assert.Throws<InvalidOperationException>(delegate { form.Run(); });
+            Assert.Equal("work failed", error.Message);
+            Assert.False(form.Visible);
+        }
+
+        [Fact]
         public void RunWithoutWorkClosesByItself()
         {
             WaitForm form = new WaitForm();
