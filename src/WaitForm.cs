@@ -9,7 +9,7 @@ namespace BraveVel
 {
     public class WaitForm : Form
     {
-        private delegate void ShowProgressDelegete();
+        private delegate void ShowProgressDelegate();
 
         private PictureBox pictureBox1;
         private Label lblMsg;
@@ -118,7 +118,7 @@ namespace BraveVel
         /// </summary>
         private void ShowProgress()
         {
-            this.Invoke(new ShowProgressDelegete(this.Show));
+            this.Invoke(new ShowProgressDelegate(this.Show));
             try
             {
                 if (this.doSomething != null)
@@ -135,7 +135,7 @@ namespace BraveVel
             }
             // Closing through Invoke ends the modal loop, so Run returns only after the work
             // finishes.
-            this.Invoke(new ShowProgressDelegete(this.Close));
+            this.Invoke(new ShowProgressDelegate(this.Close));
         }
 
         /// <summary>
